@@ -20,6 +20,7 @@ namespace UnityEngine
         public string sceneName = "";
         public int sceneIndex = -1;
         public double time;
+        public int scenesLoaded; // not Unity API: how many scenes this World has loaded, for the host
         internal int frame;
         internal bool ticking;
         internal readonly List<Component> toAwake = new List<Component>();
@@ -577,6 +578,7 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in world.roots.ToArray())
                 if (!go.dontDestroy) go.DestroyNow();
             world.routines.RemoveAll(r => r.owner.destroyed);
+            world.scenesLoaded++;
             world.sceneIndex = index;
             world.sceneName = name ?? buildList[index].Key[0];
             world.nextSceneViewId = 1;

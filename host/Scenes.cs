@@ -1,0 +1,236 @@
+// The game's scenes, made in code by the host (no scene files): each builder makes a scene's
+// objects, sets their fields as Unity's scene files would, and names the buttons as the game's
+// players click them. Art and sounds are blank named placeholders.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
+    public static readonly Sprite[] Cards = Enumerable.Range(1, 52)
+        .Select(n => new Sprite(Ranks[(n - 1) / 4] + "cdhs"[(n - 1) % 4])).ToArray();
+    public static readonly Sprite[] Avatars = Enumerable.Range(0, 16).Select(i => new Sprite("avatar " + i)).ToArray();
+    public static readonly string[] CardCombinationStrings = { "High Card", "One Pair", "Two Pairs", "Three of a Kind",
+        "Straight", "Flush", "Full House", "Four of a Kind", "Straight Flush", "Royal Flush" };
+
+    static readonly object registering = new object();
+
+    public static void Register()
+    {
+        lock (registering)
+        {
+            if (SceneManager.buildList.Count > 0) return;
+            Add(GDPRScene, "GDPR");
+            Add(LoginScene, "Login");
+            Add(LobbyScene, "Lobby");
+            Add(HoldemLobbyScene, "Holdem Lobby");
+            Add(AILobbyScene, "AI Lobby");
+            Add(HoldemGameScene, "Holdem Game");
+            Add(AIGameScene, "AI", "AI Game");
+            Add(WheelScene, "Wheel");
+            Add(AvatarsScene, "Avatars");
+        }
+    }
+
+    static void Add(Action build, params string[] names)
+    {
+        SceneManager.buildList.Add(new System.Collections.Generic.KeyValuePair<string[], Action>(names, build));
+    }
+
+    // Helpers that make objects as the scene files hold them.
+    static GameObject Obj(string name, Transform parent = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent);
+        return go;
+    }
+
+    static T Obj<T>(string name, Transform parent = null) where T : Component, new()
+    {
+        return Obj(name, parent).AddComponent<T>();
+    }
+
+    static Transform Canvas(string name = "Canvas")
+    {
+        return Obj<Canvas>(name).transform;
+    }
+
+    static GameObject Panel(string name, Transform parent, bool active = false)
+    {
+        GameObject panel = Obj(name, parent);
+        panel.SetActive(active);
+        return panel;
+    }
+
+    static Text Label(string name, Transform parent, string text = "")
+    {
+        Text label = Obj<Text>(name, parent);
+        label.text = text;
+        return label;
+    }
+
+    static Image Picture(string name, Transform parent, string sprite = null)
+    {
+        Image image = Obj<Image>(name, parent);
+        if (sprite != null) image.sprite = new Sprite(sprite);
+        return image;
+    }
+
+    static Button Click(string name, Transform parent, UnityAction onClick)
+    {
+        GameObject go = Obj(name, parent);
+        go.AddComponent<Image>();
+        Button button = go.AddComponent<Button>();
+        if (onClick != null) button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    static AudioClip[] Clips(string name)
+    {
+        return new[] { new AudioClip(name + " 1"), new AudioClip(name + " 2") };
+    }
+
+    // A prefab: made outside every scene, copied by Instantiate.
+    static GameObject Prefab(Func<GameObject> make)
+    {
+        World world = World.Current;
+        World.Current = null;
+        try { return make(); }
+        finally { World.Current = world; }
+    }
+
+    static void BankText(Transform canvas)
+    {
+        GameObject bank = Obj("Bank", canvas);
+        bank.AddComponent<Text>();
+        bank.AddComponent<BankDisplay>();
+    }
+
+    static void GDPRScene()
+    {
+        Transform canvas = Canvas();
+        GDPRConsent consent = Obj<GDPRConsent>("GDPR Consent");
+        consent.adsManager = Prefab(() => Obj<AdsManager>("Ads Manager").gameObject);
+        consent.gdprMenu = Panel("GDPR Menu", canvas);
+        Label("Question", consent.gdprMenu.transform, "May we show you personalised ads?");
+        Click("Personalised", consent.gdprMenu.transform, () => consent.SetGdprConsentValue(0));
+        Click("Non-personalised", consent.gdprMenu.transform, () => consent.SetGdprConsentValue(1));
+    }
+
+    static void LoginScene()
+    {
+        Transform canvas = Canvas();
+        Obj<NetworkManager>("Network Manager");
+        Login login = Obj<Login>("Login Manager");
+        Transform loginCanvas = Canvas("Login Canvas");
+        login.loginMenu = loginCanvas.GetComponent<Canvas>();
+        login.usernameInput = Obj<InputField>("Username", loginCanvas);
+        Click("Login", loginCanvas, login.LoginToMaster);
+        Click("Start", canvas, login.EnableLoginMenu);
+    }
+
+    static void LobbyScene()
+    {
+        Transform canvas = Canvas();
+        NetworkManager network = Obj<NetworkManager>("Network Manager");
+        LobbyManager lobby = Obj<LobbyManager>("Lobby Manager");
+        lobby.errorUI = Label("Lobby Message", canvas);
+        LevelManager level = Obj<LevelManager>("Level Manager");
+        BankText(canvas);
+        Obj<AvatarManager>("Avatar Manager").avatars = Avatars;
+        Picture("Avatar Display", canvas).gameObject.tag = "Avatar Display";
+
+        DailyReward daily = Obj<DailyReward>("Daily Reward Manager");
+        Click("Daily Reward", canvas, daily.GetDailyReward);
+        daily.rewardGO = Panel("Reward Panel", canvas);
+        daily.rewardText = Label("Reward Text", daily.rewardGO.transform);
+        daily.errorUI = Label("Reward Message", canvas);
+        daily.errorUI.enabled = false;
+
+        IAPManager shop = Obj<IAPManager>("IAP Manager");
+        shop.errorUI = Label("Shop Message", canvas);
+        Button buy = Click("Buy Chips", canvas, null);
+        IAPButton iapButton = buy.gameObject.AddComponent<IAPButton>();
+        iapButton.productId = "chips_1000000";
+        iapButton.onPurchaseComplete.AddListener(() => shop.AddChips(1000000));
+        iapButton.onPurchaseFailed.AddListener(shop.OnPurchaseFailed);
+        buy.onClick.AddListener(iapButton.PurchaseProduct);
+
+        PanelHelp help = Obj<PanelHelp>("Help Manager");
+        Click("Help", canvas, help.ShowhidePane);
+        help.panelHelp = Panel("Help Panel", canvas);
+        Label("Help Text", help.panelHelp.transform, "Texas Hold'em: two cards are yours, five are the table's; the best five-card hand wins the pot.");
+
+        ShowingAds ads = Obj<ShowingAds>("Showing Ads");
+        Click("Banner", canvas, ads.RequestBanner);
+        Click("Hide Banner", canvas, ads.HideBanner);
+        Click("Interstitial", canvas, ads.ShowInterstitial);
+
+        Click("Holdem", canvas, network.JoinHoldemLobby);
+        Click("AI", canvas, network.JoinAILobby);
+        Click("Wheel", canvas, () => level.LoadLevel("Wheel"));
+        Click("Avatars", canvas, () => level.LoadLevel("Avatars"));
+    }
+
+    static void HoldemLobbyScene()
+    {
+        Transform canvas = Canvas();
+        Obj<NetworkManager>("Network Manager");
+        LobbyManager lobby = Obj<LobbyManager>("Lobby Manager");
+        lobby.errorUI = Label("Lobby Message", canvas);
+        LevelManager level = Obj<LevelManager>("Level Manager");
+        BankText(canvas);
+        Click("Create Table", canvas, lobby.CreateTable);
+        Click("Join Table", canvas, lobby.JoinRandomTable);
+        Click("Back", canvas, () => level.LoadLevel("Lobby"));
+    }
+
+    static void AILobbyScene()
+    {
+        Transform canvas = Canvas();
+        NetworkManager network = Obj<NetworkManager>("Network Manager");
+        LobbyManager lobby = Obj<LobbyManager>("Lobby Manager");
+        lobby.errorUI = Label("Lobby Message", canvas);
+        LevelManager level = Obj<LevelManager>("Level Manager");
+        BankText(canvas);
+        Click("Play AI", canvas, lobby.JoinAI);
+        Click("AI Table", canvas, network.CreateAIRoom);
+        Click("Back", canvas, () => level.LoadLevel("Lobby"));
+    }
+
+    static void HoldemGameScene()
+    {
+    }
+
+    static void AIGameScene()
+    {
+    }
+
+    static void WheelScene()
+    {
+        Transform canvas = Canvas();
+        Wheel wheel = Obj<Wheel>("Wheel Manager");
+        wheel.wheel = Picture("Wheel", canvas, "wheel").gameObject;
+        wheel.pointer = Picture("Pointer", canvas, "pointer").gameObject;
+        wheel.rewardGO = Panel("Reward Panel", canvas);
+        wheel.rewardText = Label("Reward Text", wheel.rewardGO.transform);
+        wheel.reward = 20000;
+    }
+
+    static void AvatarsScene()
+    {
+        Transform canvas = Canvas();
+        AvatarManager manager = Obj<AvatarManager>("Avatar Manager");
+        manager.avatars = Avatars;
+        for (int i = 0; i < Avatars.Length; i++)
+        {
+            int index = i;
+            Click("Avatar " + i, canvas, () => manager.SelectAvatar(index)).GetComponent<Image>().sprite = Avatars[i];
+        }
+    }
+}
