@@ -207,8 +207,132 @@ public static class Scenes
     {
     }
 
+    // What the two tables share: pot, table cards, sounds, buttons, bet slider, seats.
+    class Table
+    {
+        public Transform canvas;
+        public GameObject pot, tableCards, sound;
+        public Image[] cards;
+        public Button fold, check, call, raise;
+        public Slider slider;
+        public Seat[] seats;
+    }
+
+    static Table MakeTable(bool ai)
+    {
+        var table = new Table { canvas = Canvas("Main Canvas") };
+        Transform canvas = table.canvas;
+        table.pot = Obj("Pot", canvas);
+        table.pot.AddComponent<Text>().text = "0K";
+        table.tableCards = Obj("Table Cards", canvas);
+        table.cards = Enumerable.Range(1, 5).Select(i => Hidden(Picture("Table Card " + i, table.tableCards.transform))).ToArray();
+        table.sound = Obj("Sound Manager");
+        table.sound.AddComponent<AudioSource>();
+        SoundManager sounds = table.sound.AddComponent<SoundManager>();
+        sounds.AI = ai;
+        sounds.dealCards = Clips("deal cards");
+        sounds.dropCard = Clips("card drop");
+        sounds.check = Clips("check");
+        sounds.bet = Clips("bet");
+        sounds.collectChips = Clips("collect chips");
+        Obj<PlayerCounter>("Player Counter").AI = ai;
+        Obj<AvatarManager>("Avatar Manager").avatars = Avatars;
+
+        table.slider = Obj<Slider>("Bet Slider", canvas);
+        table.slider.gameObject.tag = "Bet Slider";
+        Obj<Text>("Bet Value", canvas).gameObject.AddComponent<DisplaySliderValue>().slider = table.slider;
+        table.fold = Click("Fold", canvas, null);
+        FoldButton fold = table.fold.gameObject.AddComponent<FoldButton>();
+        fold.AI = ai;
+        table.fold.onClick.AddListener(fold.Fold);
+        table.check = Click("Check", canvas, null);
+        CheckButton check = table.check.gameObject.AddComponent<CheckButton>();
+        check.AI = ai;
+        table.check.onClick.AddListener(check.Check);
+        table.call = Click("Call", canvas, null);
+        CallButton call = table.call.gameObject.AddComponent<CallButton>();
+        call.AI = ai;
+        table.call.onClick.AddListener(call.Call);
+        table.raise = Click("Raise", canvas, null);
+        RaiseButton raise = table.raise.gameObject.AddComponent<RaiseButton>();
+        raise.AI = ai;
+        raise.raiseSlider = table.slider;
+        table.raise.onClick.AddListener(raise.Raise);
+
+        table.seats = Enumerable.Range(1, 8).Select(i =>
+        {
+            Button button = Click("Seat " + i, canvas, null);
+            Seat seat = button.gameObject.AddComponent<Seat>();
+            seat.AI = ai;
+            seat.id = i;
+            seat.transform.position = new Vector3(100 * i, 0, 0);
+            if (!ai) button.onClick.AddListener(seat.SpawnToSeat);
+            return seat;
+        }).ToArray();
+
+        CardCombinationUI combination = Obj<CardCombinationUI>("Card Combination", canvas);
+        combination.image = combination.gameObject.AddComponent<Image>();
+        combination.image.sprite = new Sprite("winner banner");
+        combination.ui = Label("Winner Text", combination.transform);
+        return table;
+    }
+
+    static Image Hidden(Image image)
+    {
+        image.enabled = false;
+        return image;
+    }
+
     static void AIGameScene()
     {
+        GameManagerAI manager = Obj<GameManagerAI>("Game Manager"); // made first, so its Update runs before the players'
+        Table table = MakeTable(true);
+        manager.mainCanvas = table.canvas;
+        manager.MoneyPot = table.pot.AddComponent<PotAI>();
+        TableCardsAI tableCards = table.tableCards.AddComponent<TableCardsAI>();
+        tableCards.card1Image = table.cards[0];
+        tableCards.card2Image = table.cards[1];
+        tableCards.card3Image = table.cards[2];
+        tableCards.card4Image = table.cards[3];
+        tableCards.card5Image = table.cards[4];
+        Obj<DeckAI>("Deck");
+        Obj<RewardPlayer>("Reward Player");
+        Click("Leave", table.canvas, manager.LeaveRoom);
+
+        PlayerAtTable(table, 1, null, PlayerGender.Male);
+        PlayerAtTable(table, 2, "Sofia", PlayerGender.Female);
+        PlayerAtTable(table, 3, "Marco", PlayerGender.Male);
+        PlayerAtTable(table, 4, "Emma", PlayerGender.Female);
+    }
+
+    // A PlayerAI at its seat: the local one (no name given) plays through the scene's buttons.
+    static void PlayerAtTable(Table table, int seat, string username, PlayerGender gender)
+    {
+        PlayerAI player = Obj<PlayerAI>("Player " + seat, table.canvas);
+        Transform t = player.transform;
+        player.seatId = seat;
+        player.isLocal = username == null;
+        if (username != null) player.username = username;
+        player.gender = gender;
+        player.cards = Cards;
+        player.cardCombinationStrings = CardCombinationStrings;
+        player.avatarImage = Picture("Avatar", t);
+        player.usernameUI = Label("Name", t);
+        player.bankUI = Label("Bank", t);
+        player.betUI = Label("Bet", t);
+        player.rightCard = Hidden(Picture("Right Card", t));
+        player.leftCard = Hidden(Picture("Left Card", t));
+        player.currentChipsDisplay = Hidden(Picture("Chips", t, "chips"));
+        player.statusBar = Obj("Status Bar", t);
+        Picture("Turn", player.statusBar.transform, "status bar");
+        if (player.isLocal)
+        {
+            player.betSlider = table.slider;
+            player.foldButton = table.fold;
+            player.checkButton = table.check;
+            player.callButton = table.call;
+            player.raiseButton = table.raise;
+        }
     }
 
     static void WheelScene()

@@ -153,6 +153,7 @@ private void GetWinner()
 			{
 				SavedDataManager.SaveBank(PlayerPrefs.GetInt("BANK") - playerObject.totalBet); // removes money from bank
 				FindObjectOfType<PotAI>().MoneyPrevious = 0;
+				playerObject.totalBet = 0;
 			}
 		}
 	}
@@ -201,7 +202,6 @@ public void ShowWinner(){
 	var playerToBeat = FindObjectOfType<PlayerAI>();
 	foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
 		if(!playerObject.fold && playerObject.cardCombinationValue > playerToBeat.cardCombinationValue) {
-			playerObject.isWinner = true;
 			playerToBeat = playerObject;
 		}
 		if (playerObject.isWinner && playerObject.isLocal) {
