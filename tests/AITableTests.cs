@@ -72,4 +72,109 @@ public class AITableTests
         Assert.DoesNotContain("Winner Text", game.screen);
         Assert.Contains("Starting new round", game.log.ToString().Split("END OF ROUND")[1]);
     }
+
+    [Fact]
+    public void HandsAreRankedFromHighCardToRoyalFlush()
+    {
+        Func<int, int, int> card = (rank, suit) => (rank - 2) * 4 + suit;
+        int[][] hands = {
+            new[] { card(2, 1), card(5, 2), card(9, 3), card(11, 4), card(13, 1) },
+            new[] { card(2, 1), card(2, 2), card(9, 3), card(11, 4), card(13, 1) },
+            new[] { card(2, 1), card(2, 2), card(9, 3), card(9, 4), card(13, 1) },
+            new[] { card(2, 1), card(2, 2), card(2, 3), card(9, 4), card(13, 1) },
+            new[] { card(5, 1), card(6, 2), card(7, 3), card(8, 4), card(9, 1) },
+            new[] { card(2, 1), card(5, 1), card(9, 1), card(11, 1), card(13, 1) },
+            new[] { card(2, 1), card(2, 2), card(2, 3), card(9, 4), card(9, 1) },
+            new[] { card(2, 1), card(2, 2), card(2, 3), card(2, 4), card(9, 1) },
+            new[] { card(5, 3), card(6, 3), card(7, 3), card(8, 3), card(9, 3) },
+            new[] { card(10, 2), card(11, 2), card(12, 2), card(13, 2), card(14, 2) },
+        };
+        var ai = new GameManagerAI();
+        var multiplayer = new GameManager();
+        for (int value = 0; value < hands.Length; value++)
+        {
+            int[] h = hands[value];
+            Assert.Equal(value, ai.CardCombination(h[0], h[1], h[2], h[3], h[4]));
+            Assert.Equal(value, multiplayer.CardCombination(h[0], h[1], h[2], h[3], h[4]));
+        }
+    }
+
+    [Fact]
+    public void WhenAllButOneFoldThatOneWinsThePotAndANewHandFollows()
+    {
+        using Game game = AtTable(1);
+        int[] before = Banks(game);
+        game.On(() => { foreach (PlayerAI p in UnityEngine.Object.FindObjectsOfType<PlayerAI>()) if (!p.isLocal) p.Fold(); return 0; });
+        game.Do("wait 0.1");
+        Assert.Contains("Winner Text \"Winner Bob / ", game.screen);
+        Assert.Equal(1600 - before.Skip(1).Sum(), Banks(game)[0]);
+        game.Do("wait 6.5");
+        Assert.DoesNotContain("Winner Text", game.screen);
+        Assert.Equal(2, Regex.Matches(game.log.ToString(), "Starting new round").Count);
+    }
+
+    [Fact]
+    public void PlayersWhoRunOutLeaveTheTable()
+    {
+        using Game game = AtTable(1);
+        game.On(() =>
+        {
+            foreach (PlayerAI p in UnityEngine.Object.FindObjectsOfType<PlayerAI>())
+            {
+                if (p.isLocal || p.seatId == 2) p.bank = 2;
+                if (p.seatId != 4) p.Fold();
+            }
+            return 0;
+        });
+        game.Do("wait 0.5");
+        Assert.Contains("Winner Text \"Winner Emma / ", game.screen);
+        Assert.DoesNotContain("Sofia", game.screen);
+        Assert.Contains("Marco", game.screen);
+        game.Do("wait 3");
+        Assert.StartsWith("=== AI Lobby", game.screen);
+    }
+
+    [Fact]
+    public void AITableOpensAsAIGameAndLeaveReturns()
+    {
+        using Game game = new Game().LogIn();
+        game.Do("click AI", "click AI Table");
+        Assert.StartsWith("=== AI Game", game.screen);
+        Assert.Contains("Name \"Bob\"", game.screen);
+        Assert.StartsWith("=== AI Lobby", game.Do("click Leave"));
+    }
+
+    [Fact]
+    public void RewardPlayerPaysTheLocalWinnerOnceAndNothingToALoser()
+    {
+        using Game game = AtTable(1);
+        int bank = game.Bank;
+        Func<bool, int> reward = won => game.On(() =>
+        {
+            PlayerPrefs.SetInt("POT-Ammount", 50);
+            UnityEngine.Object.FindObjectsOfType<PlayerAI>().First(p => p.isLocal).isWinner = won;
+            UnityEngine.Object.FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
+            UnityEngine.Object.FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
+            return PlayerPrefs.GetInt("POT-Ammount");
+        });
+        Assert.Equal(0, reward(true));
+        Assert.Equal(bank + 50000, game.Bank);
+        Assert.Equal(0, reward(false));
+        Assert.Equal(bank + 50000, game.Bank);
+    }
+
+    [Fact]
+    public void SavedBankIsChargedEachRaiseOnce()
+    {
+        using Game game = AtTable(3); // two showdowns that the local player loses
+        int first = PlayHand(game, 10);
+        Assert.Contains("Table Card 5", game.screen);
+        Assert.DoesNotContain("Winner Bob", game.screen);
+        game.Do("wait 6.5");
+        int second = PlayHand(game, 20);
+        Assert.Contains("Table Card 5", game.screen);
+        Assert.DoesNotContain("Winner Bob", game.screen);
+        Assert.True(first > 0 && second > 0);
+        Assert.Equal(2000000 - 1000 * (first + second), game.Bank);
+    }
 }

@@ -72,7 +72,7 @@ public class PlayerAI : MonoBehaviour
                 leavingRoom = true;
                 StartCoroutine(LeaveRoom());
             }
-            else{
+            else if(!isLocal){
                 Destroy(gameObject);
             }
         }
