@@ -153,7 +153,7 @@ public class Host
         return string.Join("\n", lines);
     }
 
-    static bool Draw(GameObject go, int depth, List<string> lines)
+    bool Draw(GameObject go, int depth, List<string> lines)
     {
         if (!Visible(go)) return false;
         int at = lines.Count;
@@ -166,7 +166,7 @@ public class Host
         return true;
     }
 
-    static string Shows(GameObject go)
+    string Shows(GameObject go)
     {
         var parts = new List<string>();
         Text text = go.GetComponent<Text>();
@@ -182,6 +182,12 @@ public class Host
         if (slider != null && slider.enabled) parts.Add("[slider " + slider.value + " (" + slider.minValue + ".." + slider.maxValue + ")]");
         AudioSource audio = go.GetComponent<AudioSource>();
         if (audio != null && audio.playing != null) parts.Add("(plays " + audio.playing.name + ")");
+        if (go.GetComponent<Player>() != null || go.GetComponent<PlayerAI>() != null)
+        {
+            Seat seat = Device.AllObjects().Select(o => o.GetComponent<Seat>())
+                .FirstOrDefault(s => s != null && s.transform.position.x == go.transform.position.x);
+            if (seat != null) parts.Add("at " + seat.name);
+        }
         float angle = go.transform.eulerAngles.z;
         if (angle != 0) parts.Add("turned " + Math.Round(angle) + "°");
         return parts.Count == 0 ? "" : " " + string.Join(" ", parts);

@@ -34,6 +34,7 @@ public static class Scenes
             Add(AIGameScene, "AI", "AI Game");
             Add(WheelScene, "Wheel");
             Add(AvatarsScene, "Avatars");
+            PhotonNetwork.prefabs["Player"] = Prefab(PlayerPrefab);
         }
     }
 
@@ -205,6 +206,57 @@ public static class Scenes
 
     static void HoldemGameScene()
     {
+        GameObject managerObject = Obj("Game Manager"); // made first, so its Update runs before the players'
+        GameManager manager = managerObject.AddComponent<GameManager>();
+        TableCards tableCards = managerObject.AddComponent<TableCards>();
+        managerObject.AddComponent<PhotonView>();
+        Table table = MakeTable(false);
+        manager.mainCanvas = table.canvas;
+        tableCards.card1Image = table.cards[0];
+        tableCards.card2Image = table.cards[1];
+        tableCards.card3Image = table.cards[2];
+        tableCards.card4Image = table.cards[3];
+        tableCards.card5Image = table.cards[4];
+        table.pot.AddComponent<Pot>();
+        table.pot.AddComponent<PhotonView>();
+        GameObject deck = Obj("Deck");
+        deck.AddComponent<Deck>();
+        deck.AddComponent<PhotonView>();
+        table.sound.AddComponent<PhotonView>();
+
+        ChatManager chat = Obj<ChatManager>("Chat Manager");
+        Click("Chat", table.canvas, chat.EnableChatPanel);
+        chat.chatPanelGO = Panel("Chat Panel", table.canvas);
+        chat.chatInputField = Obj<InputField>("Message", chat.chatPanelGO.transform);
+        Click("Send", chat.chatPanelGO.transform, chat.SendMessage);
+        Click("Leave", table.canvas, manager.LeaveRoom);
+    }
+
+    // The prefab that PhotonNetwork.Instantiate("Player") makes: a seated player of the multiplayer table.
+    static GameObject PlayerPrefab()
+    {
+        GameObject go = Obj("Player");
+        go.AddComponent<PhotonView>();
+        Player player = go.AddComponent<Player>();
+        Transform t = go.transform;
+        player.cards = Cards;
+        player.cardCombinationStrings = CardCombinationStrings;
+        player.avatarImage = Picture("Avatar", t);
+        player.usernameUI = Label("Name", t);
+        player.bankUI = Label("Bank", t);
+        player.betUI = Label("Bet", t);
+        player.rightCard = Hidden(Picture("Right Card", t));
+        player.leftCard = Hidden(Picture("Left Card", t));
+        player.chipsDisplayUp = Hidden(Picture("Chips Up", t, "chips"));
+        player.chipsDisplayDown = Hidden(Picture("Chips Down", t, "chips"));
+        player.chipsDisplayLeft = Hidden(Picture("Chips Left", t, "chips"));
+        player.chipsDisplayRight = Hidden(Picture("Chips Right", t, "chips"));
+        player.statusBar = Panel("Status Bar", t);
+        Picture("Turn", player.statusBar.transform, "status bar");
+        player.timerProgress = Picture("Timer", player.statusBar.transform, "timer");
+        player.chatGO = Panel("Chat Bubble", t);
+        player.chatUI = Label("Chat Text", player.chatGO.transform);
+        return go;
     }
 
     // What the two tables share: pot, table cards, sounds, buttons, bet slider, seats.

@@ -116,6 +116,7 @@ internal class PhotonClient
         GameObject made = null;
         world.Enter(() =>
         {
+            if (!world.ticking) world.AwakeAndStart(); // it arrives on a later frame there, after new objects start
             if (e.prefab != null)
             {
                 made = Object.Instantiate(PhotonNetwork.prefabs[e.prefab]);

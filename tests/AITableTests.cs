@@ -49,7 +49,7 @@ public class AITableTests
     public void HandPlaysToShowdownAndTheWinnerShownIsPaid()
     {
         using Game game = AtTable(13); // a hand where two players in turn beat the best so far
-        Assert.Matches("Player 1\n    Avatar <avatar 0>\n    Name \"Bob\"\n    Bank \"39.K\"\n    Bet \"\\d\"\n    Right Card <\\w+>\n    Left Card <\\w+>", game.screen);
+        Assert.Matches("Player 1 at Seat 1\n    Avatar <avatar 0>\n    Name \"Bob\"\n    Bank \"39.K\"\n    Bet \"\\d\"\n    Right Card <\\w+>\n    Left Card <\\w+>", game.screen);
         Assert.Single(Regex.Matches(game.screen, "Right Card"));
         Assert.Matches("Name \"Sofia\"\n    Bank \"39.K\"", game.screen);
         int[] before = null;
