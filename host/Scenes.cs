@@ -137,12 +137,7 @@ public static class Scenes
 
     static void LobbyScene()
     {
-        Transform canvas = Canvas();
-        NetworkManager network = Obj<NetworkManager>("Network Manager");
-        LobbyManager lobby = Obj<LobbyManager>("Lobby Manager");
-        lobby.errorUI = Label("Lobby Message", canvas);
-        LevelManager level = Obj<LevelManager>("Level Manager");
-        BankText(canvas);
+        LobbyParts(out Transform canvas, out NetworkManager network, out LevelManager level);
         Obj<AvatarManager>("Avatar Manager").avatars = Avatars;
         Picture("Avatar Display", canvas).gameObject.tag = "Avatar Display";
 
@@ -178,14 +173,21 @@ public static class Scenes
         Click("Avatars", canvas, () => level.LoadLevel("Avatars"));
     }
 
-    static void HoldemLobbyScene()
+    // What the three lobbies share: network and level managers, the lobby manager and its message, the bank.
+    static LobbyManager LobbyParts(out Transform canvas, out NetworkManager network, out LevelManager level)
     {
-        Transform canvas = Canvas();
-        Obj<NetworkManager>("Network Manager");
+        canvas = Canvas();
+        network = Obj<NetworkManager>("Network Manager");
         LobbyManager lobby = Obj<LobbyManager>("Lobby Manager");
         lobby.errorUI = Label("Lobby Message", canvas);
-        LevelManager level = Obj<LevelManager>("Level Manager");
+        level = Obj<LevelManager>("Level Manager");
         BankText(canvas);
+        return lobby;
+    }
+
+    static void HoldemLobbyScene()
+    {
+        LobbyManager lobby = LobbyParts(out Transform canvas, out NetworkManager network, out LevelManager level);
         Click("Create Table", canvas, lobby.CreateTable);
         Click("Join Table", canvas, lobby.JoinRandomTable);
         Click("Back", canvas, () => level.LoadLevel("Lobby"));
@@ -193,12 +195,7 @@ public static class Scenes
 
     static void AILobbyScene()
     {
-        Transform canvas = Canvas();
-        NetworkManager network = Obj<NetworkManager>("Network Manager");
-        LobbyManager lobby = Obj<LobbyManager>("Lobby Manager");
-        lobby.errorUI = Label("Lobby Message", canvas);
-        LevelManager level = Obj<LevelManager>("Level Manager");
-        BankText(canvas);
+        LobbyManager lobby = LobbyParts(out Transform canvas, out NetworkManager network, out LevelManager level);
         Click("Play AI", canvas, lobby.JoinAI);
         Click("AI Table", canvas, network.CreateAIRoom);
         Click("Back", canvas, () => level.LoadLevel("Lobby"));
@@ -239,14 +236,7 @@ public static class Scenes
         go.AddComponent<PhotonView>();
         Player player = go.AddComponent<Player>();
         Transform t = go.transform;
-        player.cards = Cards;
-        player.cardCombinationStrings = CardCombinationStrings;
-        player.avatarImage = Picture("Avatar", t);
-        player.usernameUI = Label("Name", t);
-        player.bankUI = Label("Bank", t);
-        player.betUI = Label("Bet", t);
-        player.rightCard = Hidden(Picture("Right Card", t));
-        player.leftCard = Hidden(Picture("Left Card", t));
+        SeatedParts(player, t);
         player.chipsDisplayUp = Hidden(Picture("Chips Up", t, "chips"));
         player.chipsDisplayDown = Hidden(Picture("Chips Down", t, "chips"));
         player.chipsDisplayLeft = Hidden(Picture("Chips Left", t, "chips"));
@@ -294,20 +284,13 @@ public static class Scenes
         table.slider.gameObject.tag = "Bet Slider";
         Obj<Text>("Bet Value", canvas).gameObject.AddComponent<DisplaySliderValue>().slider = table.slider;
         table.fold = Click("Fold", canvas, null);
-        FoldButton fold = table.fold.gameObject.AddComponent<FoldButton>();
-        fold.AI = ai;
-        table.fold.onClick.AddListener(fold.Fold);
+        table.fold.onClick.AddListener(Acting<FoldButton>(table.fold, ai).Fold);
         table.check = Click("Check", canvas, null);
-        CheckButton check = table.check.gameObject.AddComponent<CheckButton>();
-        check.AI = ai;
-        table.check.onClick.AddListener(check.Check);
+        table.check.onClick.AddListener(Acting<CheckButton>(table.check, ai).Check);
         table.call = Click("Call", canvas, null);
-        CallButton call = table.call.gameObject.AddComponent<CallButton>();
-        call.AI = ai;
-        table.call.onClick.AddListener(call.Call);
+        table.call.onClick.AddListener(Acting<CallButton>(table.call, ai).Call);
         table.raise = Click("Raise", canvas, null);
-        RaiseButton raise = table.raise.gameObject.AddComponent<RaiseButton>();
-        raise.AI = ai;
+        RaiseButton raise = Acting<RaiseButton>(table.raise, ai);
         raise.raiseSlider = table.slider;
         table.raise.onClick.AddListener(raise.Raise);
 
@@ -327,6 +310,14 @@ public static class Scenes
         combination.image.sprite = new Sprite("winner banner");
         combination.ui = Label("Winner Text", combination.transform);
         return table;
+    }
+
+    // The Fold, Check, Call or Raise script on its button, set for the AI table or not.
+    static T Acting<T>(Button button, bool ai) where T : Component, new()
+    {
+        T acting = button.gameObject.AddComponent<T>();
+        ((dynamic)acting).AI = ai;
+        return acting;
     }
 
     static Image Hidden(Image image)
@@ -357,6 +348,19 @@ public static class Scenes
         PlayerAtTable(table, 4, "Emma", PlayerGender.Female);
     }
 
+    // What Player and PlayerAI show alike (same field names on both classes).
+    static void SeatedParts(dynamic player, Transform t)
+    {
+        player.cards = Cards;
+        player.cardCombinationStrings = CardCombinationStrings;
+        player.avatarImage = Picture("Avatar", t);
+        player.usernameUI = Label("Name", t);
+        player.bankUI = Label("Bank", t);
+        player.betUI = Label("Bet", t);
+        player.rightCard = Hidden(Picture("Right Card", t));
+        player.leftCard = Hidden(Picture("Left Card", t));
+    }
+
     // A PlayerAI at its seat: the local one (no name given) plays through the scene's buttons.
     static void PlayerAtTable(Table table, int seat, string username, PlayerGender gender)
     {
@@ -366,14 +370,7 @@ public static class Scenes
         player.isLocal = username == null;
         if (username != null) player.username = username;
         player.gender = gender;
-        player.cards = Cards;
-        player.cardCombinationStrings = CardCombinationStrings;
-        player.avatarImage = Picture("Avatar", t);
-        player.usernameUI = Label("Name", t);
-        player.bankUI = Label("Bank", t);
-        player.betUI = Label("Bet", t);
-        player.rightCard = Hidden(Picture("Right Card", t));
-        player.leftCard = Hidden(Picture("Left Card", t));
+        SeatedParts(player, t);
         player.currentChipsDisplay = Hidden(Picture("Chips", t, "chips"));
         player.statusBar = Obj("Status Bar", t);
         Picture("Turn", player.statusBar.transform, "status bar");

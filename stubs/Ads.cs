@@ -25,6 +25,7 @@ namespace GoogleMobileAds.Api
     public class AdRequest
     {
         public const string TestDeviceSimulator = "SIMULATOR";
+        // Not the Ads API: what the request was given, kept as the ad network would receive it.
         public readonly List<string> testDevices = new List<string>();
         public readonly List<string> keywords = new List<string>();
         public readonly Dictionary<string, string> extras = new Dictionary<string, string>();
