@@ -96,7 +96,6 @@ namespace UnityEngine
                 AwakeAndStart();
                 foreach (Component c in ActiveComponents())
                     if (c is MonoBehaviour mb && mb.enabled && mb.started && !mb.destroyed) Call(mb, "Update");
-                AwakeAndStart();
                 foreach (Routine r in routines.ToArray())
                 {
                     if (r.owner.destroyed || r.owner.gameObject == null) { routines.Remove(r); continue; }
