@@ -11,9 +11,7 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public readonly int width, height;
-        public AdSize(int width, int height) { this.width = width; this.height = height; }
+        public static readonly AdSize Banner = new AdSize();
     }
 
     public static class MobileAds
@@ -48,23 +46,16 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        public readonly string adUnitId;
-        public AdRequest request;
-        public bool hidden;
-
-        public BannerView(string adUnitId, AdSize size, AdPosition position) { this.adUnitId = adUnitId; }
-        public void LoadAd(AdRequest request) { this.request = request; }
-        public void Hide() { hidden = true; }
+        public BannerView(string adUnitId, AdSize size, AdPosition position) { }
+        public void LoadAd(AdRequest request) { }
+        public void Hide() { }
         public void Destroy() { }
     }
 
     public class InterstitialAd
     {
-        public readonly string adUnitId;
-        public AdRequest request;
-
-        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
-        public void LoadAd(AdRequest request) { this.request = request; }
+        public InterstitialAd(string adUnitId) { }
+        public void LoadAd(AdRequest request) { }
         public bool IsLoaded() { return false; }
         public void Show() { }
         public void Destroy() { }

@@ -98,7 +98,7 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && mb.enabled && mb.started && !mb.destroyed) Call(mb, "Update");
                 foreach (Routine r in routines.ToArray())
                 {
-                    if (r.owner.destroyed || r.owner.gameObject == null) { routines.Remove(r); continue; }
+                    if (r.owner.destroyed) { routines.Remove(r); continue; }
                     if (frame >= r.wakeFrame && time + 1e-6 >= r.wakeAt) r.Step(this);
                 }
                 guiLines.Clear();
@@ -222,7 +222,7 @@ namespace UnityEngine
         {
             World world = World.Current;
             if (world == null) return new T[0];
-            return world.ActiveComponents().OfType<T>().Where(c => !c.destroyed).ToArray();
+            return world.ActiveComponents().OfType<T>().ToArray();
         }
     }
 
@@ -576,7 +576,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in world.roots.ToArray())
                 if (!go.dontDestroy) go.DestroyNow();
-            world.routines.RemoveAll(r => r.owner.destroyed);
             world.scenesLoaded++;
             world.sceneIndex = index;
             world.sceneName = name ?? buildList[index].Key[0];

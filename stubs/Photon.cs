@@ -241,7 +241,7 @@ public static class PhotonNetwork
 
     public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
     {
-        int viewId = Me.room != null ? Me.room.nextViewId++ : 900 + World.Current.roots.Count;
+        int viewId = Me.room != null ? Me.room.nextViewId++ : World.Current.nextSceneViewId++;
         var e = new PunEvent { actor = Me.player.ID, prefab = prefabName, position = position, viewId = viewId, ownerId = Me.player.ID };
         return Me.Send(e, true);
     }
