@@ -25,12 +25,14 @@ public class AITableTests
         return Enumerable.Range(1, 4).Select(i => Seat(game, i).bank).ToArray();
     }
 
-    // The local player checks or calls on its turns (raising once by `raise` K if asked) until a winner shows.
-    static int PlayHand(Game game, int raise = 0)
+    // The local player checks or calls on its turns (raising once by `raise` K if asked) until a winner shows;
+    // `beforeEachStep` runs before each command.
+    static int PlayHand(Game game, int raise = 0, Action beforeEachStep = null)
     {
         int raised = 0;
         for (int i = 0; i < 1000 && !game.screen.Contains("Winner Text"); i++)
         {
+            beforeEachStep?.Invoke();
             if (raise > 0 && raised == 0 && game.screen.Contains("Raise [button]"))
             {
                 game.Do("slide Bet Slider " + raise);
@@ -53,11 +55,7 @@ public class AITableTests
         Assert.Single(Regex.Matches(game.screen, "Right Card"));
         Assert.Matches("Name \"Sofia\"\n    Bank \"39.K\"", game.screen);
         int[] before = null;
-        for (int i = 0; i < 1000 && !game.screen.Contains("Winner Text"); i++)
-        {
-            before = Banks(game);
-            game.Do(game.screen.Contains("Check [button]") ? "click Check" : game.screen.Contains("Call [button]") ? "click Call" : "wait 0.5");
-        }
+        PlayHand(game, 0, () => before = Banks(game));
         Assert.Contains("Table Card 5", game.screen);
         Assert.Contains("(plays collect chips", game.screen);
         string winner = Regex.Match(game.screen, "Winner Text \"Winner (\\w+) / ").Groups[1].Value;
