@@ -51,9 +51,11 @@ public class AITableTests
     public void HandPlaysToShowdownAndTheWinnerShownIsPaid()
     {
         using Game game = AtTable(13); // a hand where two players in turn beat the best so far
-        Assert.Matches("Player 1 at Seat 1\n    Avatar <avatar 0>\n    Name \"Bob\"\n    Bank \"39.K\"\n    Bet \"\\d\"\n    Right Card <\\w+>\n    Left Card <\\w+>", game.screen);
+        Assert.Matches("Player 1 at Seat 1\n    Avatar <avatar 0>\n    Name \"Bob\"\n    Bank \"400K\"\n    Right Card <\\w+>\n    Left Card <\\w+>", game.screen);
         Assert.Single(Regex.Matches(game.screen, "Right Card"));
-        Assert.Matches("Name \"Sofia\"\n    Bank \"39.K\"", game.screen);
+        Assert.Matches("Name \"Sofia\"\n    Bank \"400K\"", game.screen);
+        Assert.Single(Regex.Matches(game.screen, "Bet \"2\"")); // one small blind
+        Assert.Single(Regex.Matches(game.screen, "Bet \"4\""));
         int[] before = null;
         PlayHand(game, 0, () => before = Banks(game));
         Assert.Contains("Table Card 5", game.screen);
@@ -69,6 +71,46 @@ public class AITableTests
         game.Do("wait 6.5");
         Assert.DoesNotContain("Winner Text", game.screen);
         Assert.Contains("Starting new round", game.log.ToString().Split("END OF ROUND")[1]);
+    }
+
+    [Fact]
+    public void AComputerPlayerTooShortToRaiseStillPassesItsTurn()
+    {
+        using Game game = AtTable(1);
+        game.On(() => { foreach (PlayerAI p in UnityEngine.Object.FindObjectsOfType<PlayerAI>()) if (!p.isLocal) p.bank = 5; return 0; });
+        PlayHand(game);
+    }
+
+    [Fact]
+    public void ACheckTurnComesWhenEveryoneStillInHasBetTheSame()
+    {
+        using Game game = AtTable(1);
+        Func<int[], bool> equal = bets => game.On(() =>
+        {
+            foreach (PlayerAI p in UnityEngine.Object.FindObjectsOfType<PlayerAI>()) { p.bet = bets[p.seatId - 1]; p.fold = p.seatId == 1; }
+            return UnityEngine.Object.FindObjectOfType<GameManagerAI>().AllPlayersBetsEqual();
+        });
+        Assert.True(equal(new[] { 2, 4, 4, 4 })); // seat 1 has folded
+        Assert.False(equal(new[] { 2, 4, 8, 4 }));
+    }
+
+    [Fact]
+    public void TheBestHandStillInWinsAndMayUseTableCardsOneThreeAndFive()
+    {
+        using Game game = AtTable(1);
+        string result = game.On(() =>
+        {
+            PlayerAI[] players = UnityEngine.Object.FindObjectsOfType<PlayerAI>();
+            TableCardsAI table = UnityEngine.Object.FindObjectOfType<TableCardsAI>();
+            table.card1 = 3; table.card2 = 49; table.card3 = 29; table.card4 = 42; table.card5 = 30; // 2 A 9 Q 9
+            players[1].card1 = 1; players[1].card2 = 2; // 2 2: a full house with table cards 1, 3 and 5
+            players[1].CalculateCardCombination();
+            players[0].cardCombinationValue = 9; // kept from an earlier showdown by a player who has now folded
+            foreach (PlayerAI p in players) p.fold = p != players[1];
+            UnityEngine.Object.FindObjectOfType<GameManagerAI>().ShowWinner();
+            return players[1].cardCombinationValue + " " + players[1].isWinner + " " + players[0].isWinner;
+        });
+        Assert.Equal("6 True False", result);
     }
 
     [Fact]
@@ -106,6 +148,7 @@ public class AITableTests
         game.Do("wait 0.1");
         Assert.Contains("Winner Text \"Winner Bob / ", game.screen);
         Assert.Equal(1600 - before.Skip(1).Sum(), Banks(game)[0]);
+        Assert.Equal(2000000 + 1000 * (1600 - before.Sum()), game.Bank); // the pot reaches the saved bank
         game.Do("wait 6.5");
         Assert.DoesNotContain("Winner Text", game.screen);
         Assert.Equal(2, Regex.Matches(game.log.ToString(), "Starting new round").Count);

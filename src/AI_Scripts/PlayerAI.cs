@@ -177,7 +177,7 @@ public class PlayerAI : MonoBehaviour
             int ammount = Random.Range(2, 10);
 
             for(int i = 2; i <= 10; i++){
-                if(bank / ammount >= previousBet - bet && !raise){
+                if(bank / ammount >= previousBet - bet && bank / ammount > 0 && !raise){
                     Raise(bank / ammount);
                     raise = true;
                     break;
@@ -257,9 +257,10 @@ public class PlayerAI : MonoBehaviour
         int value7 = gameManager.CardCombination(card1, card2, t.card2, t.card4, t.card5);
         int value8 = gameManager.CardCombination(card1, card2, t.card2, t.card3, t.card5);
         int value9 = gameManager.CardCombination(card1, card2, t.card3, t.card4, t.card5);
-        int[] arrayOfValues = {value1, value2, value3, value4, value5, value6, value7, value8, value9};
+        int value10 = gameManager.CardCombination(card1, card2, t.card1, t.card3, t.card5);
+        int[] arrayOfValues = {value1, value2, value3, value4, value5, value6, value7, value8, value9, value10};
         int combinationValue = 0;
-        for(int i = 0; i < 9; i++){
+        for(int i = 0; i < 10; i++){
             if(arrayOfValues[i] > combinationValue){
                 combinationValue = arrayOfValues[i];
             }

@@ -53,6 +53,7 @@ public class GameManagerAI : Photon.MonoBehaviour {
 				if(playerObject.seatId == smallBlindSeat + i && playerObject.seatId != bigBlindSeat){
 					playerObject.AssignSmallBlind();
 					this.smallBlindSeat = playerObject.seatId;
+					i = 8; // one small blind: ends the seat search too
 					break;
 				}
 			}
@@ -201,7 +202,7 @@ public void PhraseFive(){
 public void ShowWinner(){
 	var playerToBeat = FindObjectOfType<PlayerAI>();
 	foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
-		if(!playerObject.fold && playerObject.cardCombinationValue > playerToBeat.cardCombinationValue) {
+		if(!playerObject.fold && (playerToBeat.fold || playerObject.cardCombinationValue > playerToBeat.cardCombinationValue)) {
 			playerToBeat = playerObject;
 		}
 		if (playerObject.isWinner && playerObject.isLocal) {
@@ -471,6 +472,7 @@ public void CheckIfAllPlayersFold(){
 		winner.ShowCardCombination();
 		winner.isWinner = true;
 		FindObjectOfType<PotAI>().GivePotToWinner();
+		FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
 		StartCoroutine(ResetRound());
 		phrase = 6;
 		startedRound = false;
@@ -481,11 +483,11 @@ public bool AllPlayersBetsEqual(){
 	var previousBet = FindObjectOfType<PlayerAI>().bet;
 	foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
 		if(!playerObject.fold){
-			previousBet = FindObjectOfType<PlayerAI>().bet;
+			previousBet = playerObject.bet;
 		}
 	}
 	foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
-		if(playerObject.bet != previousBet){
+		if(!playerObject.fold && playerObject.bet != previousBet){
 			return false;
 		}
 	}
