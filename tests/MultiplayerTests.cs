@@ -57,15 +57,21 @@ public class MultiplayerTests
         Assert.False(Leader(game, 2));
     }
 
-    [Fact]
-    public void TwoDevicesPlayAHandToShowdownAndSeeTheSameWinnerPaid()
+    // Both players check or call on their turns until a winner shows.
+    static void PlayHand(Game game)
     {
-        using Game game = TwoAtTable();
         for (int i = 0; i < 100 && !game.screen.Contains("Winner Text"); i++)
         {
             if (Turn(game) == 0) game.Do("wait 0.2");
             else game.Do(game.screen.Contains("Check [button]") ? "click Check" : "click Call");
         }
+    }
+
+    [Fact]
+    public void TwoDevicesPlayAHandToShowdownAndSeeTheSameWinnerPaid()
+    {
+        using Game game = TwoAtTable();
+        PlayHand(game);
         string one = game.Do("client 1"), two = game.Do("client 2");
         Assert.Contains("Table Card 5", one);
         Match winner = Regex.Match(one, "Winner Text \"Winner (\\w+) / [^\"]+\"");
@@ -73,9 +79,77 @@ public class MultiplayerTests
         Assert.Equal(Banks(one), Banks(two));
         Assert.Equal(1000, Banks(one).Sum());
         Assert.True(Banks(one)[winner.Groups[1].Value == "Ann" ? 0 : 1] > 500);
-        game.Do("wait 6.5");
+        game.On(() => { Object.FindObjectOfType<Player>().ResetCallAndFold(); return 0; }); // as a new hand starts
+        Assert.DoesNotContain("Card Combination", game.Do("client 1"));
+        game.Do("client 2", "wait 6.5");
         Assert.DoesNotContain("Winner Text", game.screen);
         Assert.Equal(1500000 + 1000 * Banks(two)[1], game.Bank);
+        PlayHand(game);
+        two = game.Do("client 2");
+        game.Do("wait 6.5");
+        Assert.Equal(1500000 + 1000 * Banks(two)[1], game.Bank); // the first hand is counted once
+    }
+
+    [Fact]
+    public void WhenTheOtherPlayerLeavesMidHandTheTableIsResetOnce()
+    {
+        using Game game = TwoAtTable();
+        game.Do("client 2", "click Leave", "client 1");
+        int logged = game.log.ToString().Length;
+        Assert.DoesNotContain("Ben", game.Do("wait 1.5"));
+        Assert.Single(Regex.Matches(game.log.ToString().Substring(logged), "Previous bet is: 0")); // one ResetBets
+        Assert.Equal(0, game.On(() => Object.FindObjectOfType<GameManager>().phrase));
+    }
+
+    [Fact]
+    public void ATableOfThreeHasOneSmallAndOneBigBlind()
+    {
+        using Game game = TwoAtTable();
+        game.Do("client 3");
+        game.LogIn("Cy");
+        game.Do("click Holdem", "click Join Table", "click Seat 1", "client 1");
+        string bets = game.On(() =>
+        {
+            GameManager manager = Object.FindObjectOfType<GameManager>();
+            manager.ResetBets();
+            manager.AssignBigBlindRandomly();
+            return string.Join(" ", Object.FindObjectsOfType<Player>().Select(p => p.bet).OrderBy(b => b));
+        });
+        Assert.Equal("0 2 4", bets);
+    }
+
+    [Fact]
+    public void ACheckTurnComesWhenEveryoneStillInHasBetTheSame()
+    {
+        using Game game = TwoAtTable();
+        Assert.True(game.On(() =>
+        {
+            Player[] players = Object.FindObjectsOfType<Player>();
+            players[0].fold = true;
+            players[0].bet = 2;
+            players[1].bet = 4;
+            return Object.FindObjectOfType<GameManager>().AllPlayersBetsEqual();
+        }));
+    }
+
+    [Fact]
+    public void TheBestHandStillInWinsAndMayUseTableCardsOneThreeAndFive()
+    {
+        using Game game = TwoAtTable();
+        game.Do("client 1");
+        string winner = game.On(() =>
+        {
+            Player[] players = Object.FindObjectsOfType<Player>();
+            TableCards table = Object.FindObjectOfType<TableCards>();
+            table.card1 = 3; table.card2 = 49; table.card3 = 29; table.card4 = 42; table.card5 = 30; // 2 A 9 Q 9
+            players[1].card1 = 1; players[1].card2 = 2; // 2 2: a full house with table cards 1, 3 and 5
+            players[1].CalculateCardCombination();
+            players[0].fold = true;
+            players[0].cardCombinationValue = 9; // kept from an earlier showdown
+            Object.FindObjectOfType<GameManager>().ShowWinner();
+            return players[1].usernameUI.text + " " + Object.FindObjectOfType<CardCombinationUI>().ui.text;
+        });
+        Assert.Matches("^(\\w+) Winner \\1\nFull House$", winner);
     }
 
     [Fact]

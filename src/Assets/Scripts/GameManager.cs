@@ -74,6 +74,7 @@ public class GameManager : Photon.MonoBehaviour {
                 if(player.seatId == (l + j) && player.seatId != bigBlindSeat) {
                     player.AssignSmallBlind();
                     smallBlindSeat = player.seatId;
+                    j = 8; // one small blind: ends the seat search too
                     break;
                 }
             }
@@ -161,6 +162,7 @@ public class GameManager : Photon.MonoBehaviour {
         if(isLeader) {
             if(FindObjectOfType<PlayerCounter>().GetPlayerCount() == 1 && startedRound) {
                 StartCoroutine(QuickResetRound());
+                startedRound = false;
             }
             if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && startedRound) {
                 CheckIfAllPlayersFold();
@@ -248,7 +250,7 @@ public class GameManager : Photon.MonoBehaviour {
         Player winner = FindObjectOfType<Player>();
         Player[] players = FindObjectsOfType<Player>();
         foreach (Player player in players) {
-            if(!player.fold && player.cardCombinationValue > winner.cardCombinationValue) {
+            if(!player.fold && (winner.fold || player.cardCombinationValue > winner.cardCombinationValue)) {
                 winner = player;
             }
         }
@@ -631,12 +633,12 @@ public class GameManager : Photon.MonoBehaviour {
         Player[] players = FindObjectsOfType<Player>();
         foreach(Player player in players) {
             if(!player.fold) {
-                bet = FindObjectOfType<Player>().bet;
+                bet = player.bet;
             }
         }
         players = FindObjectsOfType<Player>();
         foreach(Player player in players) {
-            if(player.bet != bet) {
+            if(!player.fold && player.bet != bet) {
                 return false;
             }
         }

@@ -26,6 +26,7 @@ public class Player : MonoBehaviour
     public Text bankUI;
     public Text betUI;
     public int bank = 500;
+    int savedBank = 500; // the bank last written to the saved bank
     public GameObject statusBar;
     public Image timerProgress;
     public GameObject chatGO;
@@ -291,11 +292,12 @@ public class Player : MonoBehaviour
         int combination7 = gameManager.CardCombination(card1, card2, tableCards.card2, tableCards.card4, tableCards.card5);
         int combination8 = gameManager.CardCombination(card1, card2, tableCards.card2, tableCards.card3, tableCards.card5);
         int combination9 = gameManager.CardCombination(card1, card2, tableCards.card3, tableCards.card4, tableCards.card5);
+        int combination10 = gameManager.CardCombination(card1, card2, tableCards.card1, tableCards.card3, tableCards.card5);
 
-        int[] cardCombinations = { combination1, combination2, combination3, combination4, combination5, combination6, combination7, combination8, combination9 };
+        int[] cardCombinations = { combination1, combination2, combination3, combination4, combination5, combination6, combination7, combination8, combination9, combination10 };
         int order = 0;
 
-        for (int j = 0; j < 9; j++)
+        for (int j = 0; j < 10; j++)
         {
             if (cardCombinations[j] > order)
             {
@@ -352,8 +354,8 @@ public class Player : MonoBehaviour
         {
             if (cardCombinationValue == i)
             {
-                FindObjectOfType<CardCombinationUI>().EnableUI();
-                FindObjectOfType<CardCombinationUI>().ui.text = ("Winner " + usernameUI.text + "\n" + cardCombinationStrings[i]);
+                FindObjectOfType<CardCombinationUI>().DisableUI();
+                FindObjectOfType<CardCombinationUI>().ui.text = string.Empty;
             }
         }
     }
@@ -405,8 +407,9 @@ public class Player : MonoBehaviour
     [PunRPC]
     public void UpdateWholeBank_RPC()
     {
-        SavedDataManager.SaveBank(SavedDataManager.GetBank() - 500000);
+        SavedDataManager.SaveBank(SavedDataManager.GetBank() - savedBank * 1000);
         SavedDataManager.SaveBank(SavedDataManager.GetBank() + bank * 1000);
+        savedBank = bank;
     }
 
     public void UpdateBet()
