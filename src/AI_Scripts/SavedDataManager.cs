@@ -1,4 +1,7 @@
-using System.Collections;using System.Collections.Generic;using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
 public static class SavedDataManager {
     const string BANK_KEY = "BANK";
     const string LAST_DAY_REWARDED_KEY = "LAST_DAY_REWARDED";

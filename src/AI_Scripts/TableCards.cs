@@ -1,4 +1,6 @@
-using UnityEngine;using UnityEngine.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
 public class TableCards : MonoBehaviour
 {
     public Image card1Image, card2Image, card3Image, card4Image, card5Image;

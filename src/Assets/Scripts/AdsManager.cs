@@ -91,7 +91,8 @@ public class AdsManager : MonoBehaviour
         if (interstitial != null) 
         { 
             interstitial.Destroy(); 
-        } interstitial = new InterstitialAd(adUnitId); 
+        }
+        interstitial = new InterstitialAd(adUnitId); 
 
         interstitial.LoadAd(CreateAdRequest());
     } 
