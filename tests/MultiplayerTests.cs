@@ -98,7 +98,7 @@ public class MultiplayerTests
         int logged = game.log.ToString().Length;
         Assert.DoesNotContain("Ben", game.Do("wait 1.5"));
         Assert.Single(Regex.Matches(game.log.ToString().Substring(logged), "Previous bet is: 0")); // one ResetBets
-        Assert.Equal(0, game.On(() => Object.FindObjectOfType<GameManager>().phrase));
+        Assert.Equal(0, game.On(() => Object.FindObjectOfType<GameManager>().phase));
     }
 
     [Fact]
@@ -198,6 +198,6 @@ public class MultiplayerTests
         Assert.DoesNotContain("Ann", two);
         Assert.True(Leader(game, 2));
         Assert.DoesNotContain("Status Bar", game.Do("wait 2"));
-        Assert.Equal(0, game.On(() => Object.FindObjectOfType<GameManager>().phrase));
+        Assert.Equal(0, game.On(() => Object.FindObjectOfType<GameManager>().phase));
     }
 }

@@ -67,7 +67,7 @@ public class PlayerAI : MonoBehaviour
         if(isLocal){
             UpdateSliderValues();
         }
-        if(bank < 4 && FindObjectOfType<GameManagerAI>().phrase >= 5){
+        if(bank < 4 && FindObjectOfType<GameManagerAI>().phase >= 5){
             if(isLocal && !leavingRoom){
                 leavingRoom = true;
                 StartCoroutine(LeaveRoom());

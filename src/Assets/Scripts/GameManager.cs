@@ -9,7 +9,7 @@ public class GameManager : Photon.MonoBehaviour {
     public Transform mainCanvas;
     public bool isLeader;
     public int leaderPhotonViewId;
-    public int phrase;
+    public int phase;
     private bool startedRound;
     private int bigBlindSeat;
     private int smallBlindSeat;
@@ -36,12 +36,12 @@ public class GameManager : Photon.MonoBehaviour {
     public void StartRound() {
         ResetBets();
         SyncBanks();
-        PhraseOne();
+        PhaseOne();
     }
 
-    public void PhraseOne() {
-        phrase = 1;
-        GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 1);
+    public void PhaseOne() {
+        phase = 1;
+        GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
         Player[] players = FindObjectsOfType<Player>();
         foreach(Player player in players) {
             player.SetDefaultChipDisplay();
@@ -154,7 +154,7 @@ public class GameManager : Photon.MonoBehaviour {
             StartCoroutine(QuickResetRound());
             FindObjectOfType<Player>().MakeLeader();
         }
-        if(phrase == 0 || phrase == 1) {
+        if(phase == 0 || phase == 1) {
             FindObjectOfType<CardCombinationUI>().DisableUI();
             FindObjectOfType<CardCombinationUI>().ui.text = string.Empty;
         }
@@ -167,46 +167,46 @@ public class GameManager : Photon.MonoBehaviour {
             if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && startedRound) {
                 CheckIfAllPlayersFold();
             }
-            if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && !startedRound && phrase == 0) {
+            if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && !startedRound && phase == 0) {
                 Debug.Log("Starting new round");
                 startedRound = true;
                 StartRound();
-                phrase = 1;
-                GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 1);
+                phase = 1;
+                GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
             }
             
             if(AllPlayersCalled() && startedRound) {
-                if(phrase == 1) {
-                    Debug.Log("PHRASE 2");
-                    PhraseTwo();
-                    phrase = 2;
-                    GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 2);
-                } else if (phrase == 2) {
-                    Debug.Log("PHRASE 3");
-                    PhraseThree();
-                    phrase = 3;
-                    GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 3);
-                } else if (phrase == 3) {
-                    Debug.Log("PHRASE 4");
-                    PhraseFour();
-                    phrase = 4;
-                    GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 4);
-                }else if (phrase == 4) {
+                if(phase == 1) {
+                    Debug.Log("PHASE 2");
+                    PhaseTwo();
+                    phase = 2;
+                    GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
+                } else if (phase == 2) {
+                    Debug.Log("PHASE 3");
+                    PhaseThree();
+                    phase = 3;
+                    GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
+                } else if (phase == 3) {
+                    Debug.Log("PHASE 4");
+                    PhaseFour();
+                    phase = 4;
+                    GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
+                }else if (phase == 4) {
                     Debug.Log("END OF ROUND");
-                    PhraseFive();
-                    phrase = 5;
-                    GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 5);
+                    PhaseFive();
+                    phase = 5;
+                    GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
                 }
             }           
         }
     }
 
     [PunRPC]
-    public void SetPhrase_RPC(int p) {
-        phrase = p;
+    public void SetPhase_RPC(int p) {
+        phase = p;
     }
 
-    public void PhraseTwo() {
+    public void PhaseTwo() {
         RemoveAllTurns();
         MoveAllBetsToPot();
         ResetAllCalls();
@@ -215,7 +215,7 @@ public class GameManager : Photon.MonoBehaviour {
         GiveNextTurn_RPC();
     }
 
-    public void PhraseThree() {
+    public void PhaseThree() {
         RemoveAllTurns();
         MoveAllBetsToPot();
         ResetAllCalls();
@@ -223,7 +223,7 @@ public class GameManager : Photon.MonoBehaviour {
         GiveNextTurn_RPC();
     }
 
-    public void PhraseFour() {
+    public void PhaseFour() {
         RemoveAllTurns();
         MoveAllBetsToPot();
         ResetAllCalls();
@@ -231,7 +231,7 @@ public class GameManager : Photon.MonoBehaviour {
         GiveNextTurn_RPC();
     }
 
-    public void PhraseFive() {
+    public void PhaseFive() {
         RemoveAllTurns();
         MoveAllBetsToPot();
         ResetAllCalls();
@@ -319,8 +319,8 @@ public class GameManager : Photon.MonoBehaviour {
             player.GetTwoCards();
             FindObjectOfType<CardCombinationUI>().DisableUI();
             FindObjectOfType<CardCombinationUI>().ui.text = string.Empty;
-            phrase = 0;
-            GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 0);
+            phase = 0;
+            GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
             startedRound = false;
         }
     }
@@ -340,8 +340,8 @@ public class GameManager : Photon.MonoBehaviour {
             player.GetTwoCards();
             FindObjectOfType<CardCombinationUI>().DisableUI();
             FindObjectOfType<CardCombinationUI>().ui.text = string.Empty;
-            phrase = 0;
-            GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 0);
+            phase = 0;
+            GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
             startedRound = false;
         }
     }
@@ -622,8 +622,8 @@ public class GameManager : Photon.MonoBehaviour {
             FindObjectOfType<Pot>().GivePotToWinner();
 
             StartCoroutine(ResetRound());
-            phrase = 5;
-            GetComponent<PhotonView>().RPC("SetPhrase_RPC", PhotonTargets.AllBuffered, 5);
+            phase = 5;
+            GetComponent<PhotonView>().RPC("SetPhase_RPC", PhotonTargets.AllBuffered, phase);
             startedRound = false;
         }
     }

@@ -10,7 +10,7 @@ public class GameManagerAI : Photon.MonoBehaviour {
 	[Tooltip("The main canvas to spawn the player")]
 	public Transform mainCanvas;
 	public bool isLeader;
-	public int phrase;
+	public int phase;
 	private bool startedRound;
 	private int bigBlindSeat;
 	private int smallBlindSeat;
@@ -23,11 +23,11 @@ public class GameManagerAI : Photon.MonoBehaviour {
 	}
 
 	public void StartRound(){
-		PhraseOne();
+		PhaseOne();
 	}
 
-	public void PhraseOne() { // gives cards to players, assigns turns and action buttons from blinds
-		phrase = 1;
+	public void PhaseOne() { // gives cards to players, assigns turns and action buttons from blinds
+		phase = 1;
 		AssignBigBlindRandomly();
 		GiveInitialTurn();
 	}
@@ -112,29 +112,29 @@ void Update(){ // Update is called once per frame
 		if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && startedRound){
 			CheckIfAllPlayersFold();
 		}
-	 if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && !startedRound && phrase == 0){
+	 if(FindObjectOfType<PlayerCounter>().GetPlayerCount() >= 2 && !startedRound && phase == 0){
 		 Debug.Log("Starting new round");
 			startedRound = true;
 			StartRound();
 		 }
 		 if(AllPlayersCalled() && startedRound){
-			if(phrase == 1){
-				Debug.Log("PHRASE 2");
-				PhraseTwo();
-				phrase = 2;
-			} else if(phrase == 2){
-				Debug.Log("PHRASE 3");
-				PhraseThree();
-				phrase = 3;
-			} else if(phrase == 3){
-				Debug.Log("PHRASE 4");
-				PhraseFour();
-				phrase = 4;
-			} else if(phrase == 4){
+			if(phase == 1){
+				Debug.Log("PHASE 2");
+				PhaseTwo();
+				phase = 2;
+			} else if(phase == 2){
+				Debug.Log("PHASE 3");
+				PhaseThree();
+				phase = 3;
+			} else if(phase == 3){
+				Debug.Log("PHASE 4");
+				PhaseFour();
+				phase = 4;
+			} else if(phase == 4){
 				Debug.Log("END OF ROUND");
 				GetWinner();
-				PhraseFive();
-				phrase = 5;
+				PhaseFive();
+				phase = 5;
 			}
 	}
 }
@@ -160,7 +160,7 @@ private void GetWinner()
 	}
 }
 
-public void PhraseTwo(){
+public void PhaseTwo(){
 	RemoveAllTurns();
 	MoveAllBetsToPot();
 	ResetAllCalls();
@@ -169,7 +169,7 @@ public void PhraseTwo(){
 	GiveNextTurn();
 }
 
-public void PhraseThree(){
+public void PhaseThree(){
 	RemoveAllTurns();
 	MoveAllBetsToPot();
 	ResetAllCalls();
@@ -177,7 +177,7 @@ public void PhraseThree(){
 	GiveNextTurn();
 }
 
-public void PhraseFour(){
+public void PhaseFour(){
 	RemoveAllTurns();
 	MoveAllBetsToPot();
 	ResetAllCalls();
@@ -185,7 +185,7 @@ public void PhraseFour(){
 	GiveNextTurn();
 }
 
-public void PhraseFive(){
+public void PhaseFive(){
 	RemoveAllTurns();
 	MoveAllBetsToPot();
 	ResetAllCalls();
@@ -247,7 +247,7 @@ public IEnumerator ResetRound(){
 		playerObject.isWinner = false;
 		playerObject.GetTwoCards();
 		startedRound = false;
-		phrase = 0;
+		phase = 0;
 	}
 }
 
@@ -474,7 +474,7 @@ public void CheckIfAllPlayersFold(){
 		FindObjectOfType<PotAI>().GivePotToWinner();
 		FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
 		StartCoroutine(ResetRound());
-		phrase = 6;
+		phase = 6;
 		startedRound = false;
 	}
 }

@@ -96,7 +96,7 @@ public class Player : MonoBehaviour
 
         UpdateBank();
         UpdateSliderValues();
-        if (bank < 4 && FindObjectOfType<GameManager>().phrase == 5 && GetComponent<PhotonView>().isMine && !leavingRoom)
+        if (bank < 4 && FindObjectOfType<GameManager>().phase == 5 && GetComponent<PhotonView>().isMine && !leavingRoom)
         {
             leavingRoom = true;
             UpdateWholeBank_RPC();
