@@ -19,13 +19,6 @@ public class GameManager : Photon.MonoBehaviour {
         FindObjectOfType<CardCombinationUI>().DisableUI();
         FindObjectOfType<CardCombinationUI>().ui.text = string.Empty;
         SyncBanks();
-        if (PhotonNetwork.room.PlayerCount == 1) {
-            Player[] players = FindObjectsOfType<Player>();
-            foreach(Player player in players) { 
-                if (player.GetComponent<PhotonView>().isMine) {
-                }
-            }
-        }
     }
 
     [PunRPC]
@@ -53,11 +46,11 @@ public class GameManager : Photon.MonoBehaviour {
     public void AssignBigBlindRandomly() {
         PlayerCounter counter = FindObjectOfType<PlayerCounter>();
         int numberOfPlayers = counter.GetPlayerCount();
-        int randomPrediction = Random.Range(0, numberOfPlayers);
+        int bigBlindIndex = Random.Range(0, numberOfPlayers);
         int i = 0;
         Player[] players = FindObjectsOfType<Player>();
         foreach(Player player in players) {
-            if (i == randomPrediction) {
+            if (i == bigBlindIndex) {
                 bigBlindSeat = player.seatId;
                 break;
             }
@@ -66,8 +59,7 @@ public class GameManager : Photon.MonoBehaviour {
         int l = bigBlindSeat;
         int j;
         for (j = 1; j <= 8; j++) {
-            Player[] playerss = FindObjectsOfType<Player>();
-            foreach(Player player in playerss) {
+            foreach(Player player in FindObjectsOfType<Player>()) {
                 if((l + j) == 9) {
                     l = 1 - j;
                 }
@@ -79,8 +71,7 @@ public class GameManager : Photon.MonoBehaviour {
                 }
             }
         }
-        Player[] player2s = FindObjectsOfType<Player>();
-        foreach(Player player in player2s) {
+        foreach(Player player in FindObjectsOfType<Player>()) {
             if(player.seatId == bigBlindSeat) {
                 player.AssignBigBlind();
                 break;
@@ -113,8 +104,7 @@ public class GameManager : Photon.MonoBehaviour {
 
     [PunRPC]
     public void GiveNextTurn_RPC() {
-        Player[] playerss = FindObjectsOfType<Player>();
-        foreach(Player player in playerss) {
+        foreach(Player player in FindObjectsOfType<Player>()) {
             if (player.seatId == currentTurnSeat) {
                 Debug.Log("Removing turn from " + player.usernameUI.text);
                 player.GetComponent<PhotonView>().RPC("RemoveTurn_RPC", PhotonPlayer.Find(player.GetComponent<PhotonView>().ownerId));
@@ -563,12 +553,10 @@ public class GameManager : Photon.MonoBehaviour {
         Player[] players = FindObjectsOfType<Player>();
         foreach(Player player in players) {
             player.transform.parent = mainCanvas;
-            Seat seat = new Seat();
             Seat[] seats = FindObjectsOfType<Seat>();
             foreach(Seat s in seats) {
                 if(s.id == player.seatId) {
-                    seat = s;
-                    player.transform.position = seat.transform.position;
+                    player.transform.position = s.transform.position;
                     s.DisableSeat();
                     break;
                 }
@@ -605,16 +593,16 @@ public class GameManager : Photon.MonoBehaviour {
     }
 
     public void CheckIfAllPlayersFold() {
-        int players = 0;
+        int playersStillIn = 0;
         Player winner = FindObjectOfType<Player>();
-        Player[] players2 = FindObjectsOfType<Player>();
-        foreach(Player player in players2) {
+        Player[] players = FindObjectsOfType<Player>();
+        foreach(Player player in players) {
             if(!player.fold) {
-                players++;
+                playersStillIn++;
                 winner = player;
             }
         }
-        if(players <= 1) {
+        if(playersStillIn <= 1) {
             MoveAllBetsToPot();
             ResetAllCallsAndFolds();
             winner.ShowCardCombination();
@@ -702,11 +690,6 @@ public class GameManager : Photon.MonoBehaviour {
 
     public void LeaveRoom()
     {
-        Player[] players = FindObjectsOfType<Player>();
-        foreach(Player player in players) {
-            if(player.GetComponent<PhotonView>().isMine) {
-            }
-        }
         PhotonNetwork.LeaveRoom();
     }
 }

@@ -45,14 +45,14 @@ public class GameManagerAI : Photon.MonoBehaviour {
 			counter++;
 		}
 
-		var smallBlindSeat = bigBlindSeat;
+		var playerSeat = bigBlindSeat;
 
 		for(var i = 1; i <= 8; i ++){
 			foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
-				if(smallBlindSeat + i == 9)	smallBlindSeat = 1 - i;
-				if(playerObject.seatId == smallBlindSeat + i && playerObject.seatId != bigBlindSeat){
+				if(playerSeat + i == 9)	playerSeat = 1 - i;
+				if(playerObject.seatId == playerSeat + i && playerObject.seatId != bigBlindSeat){
 					playerObject.AssignSmallBlind();
-					this.smallBlindSeat = playerObject.seatId;
+					smallBlindSeat = playerObject.seatId;
 					i = 8; // one small blind: ends the seat search too
 					break;
 				}
@@ -147,12 +147,12 @@ private void GetWinner()
 			Reward = MoneyPot.MoneyPrevious * 1000;
 			if(playerObject.isWinner) // gets money if local player has won
 			{
-				SavedDataManager.SaveBank(PlayerPrefs.GetInt("BANK") + Reward); // adds more money to bank
+				SavedDataManager.SaveBank(SavedDataManager.GetBank() + Reward); // adds more money to bank
 				FindObjectOfType<PotAI>().MoneyPrevious = 0;
 			}
 			else if(!playerObject.isWinner) // loses money if local player has lost
 			{
-				SavedDataManager.SaveBank(PlayerPrefs.GetInt("BANK") - playerObject.totalBet); // removes money from bank
+				SavedDataManager.SaveBank(SavedDataManager.GetBank() - playerObject.totalBet); // removes money from bank
 				FindObjectOfType<PotAI>().MoneyPrevious = 0;
 				playerObject.totalBet = 0;
 			}
@@ -435,11 +435,9 @@ public bool IsRoyalFlush(int card1, int card2, int card3, int card4, int card5){
 private void SyncPlayers(){ // places each player at its seat
 	foreach (PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
 		playerObject.transform.parent = mainCanvas;
-			var currentSeat = FindObjectOfType<Seat>();
 			foreach(Seat seat in FindObjectsOfType<Seat>()){
 				if(seat.id == playerObject.seatId) {
-					currentSeat = seat;
-					playerObject.transform.position = currentSeat.transform.position;
+					playerObject.transform.position = seat.transform.position;
 					seat.DisableSeat();
 					break;
 				}
@@ -457,15 +455,15 @@ public bool AllPlayersCalled(){
 }
 
 public void CheckIfAllPlayersFold(){
-	var foldCounter = 0;
+	var playersStillIn = 0;
 	var winner = FindObjectOfType<PlayerAI>();
 	foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
 		if(!playerObject.fold){
-			foldCounter++;
+			playersStillIn++;
 			winner = playerObject;
 		}
 	}
-	if(foldCounter == 1){
+	if(playersStillIn == 1){
 		RemoveAllTurns();
 		MoveAllBetsToPot();
 		ResetAllCallsAndFolds();
@@ -521,14 +519,6 @@ public void MoveAllBetsToPot(){
 }
 
 public void LeaveRoom(){
-	if(startedRound){
-		var currentBank = 0;
-		foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
-			if(playerObject.isLocal){
-				currentBank = playerObject.bank;
-			}
-		}
-	}
 	UnityEngine.SceneManagement.SceneManager.LoadScene("AI Lobby");
 }
 
