@@ -245,7 +245,6 @@ namespace UnityEngine
             world?.roots.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {

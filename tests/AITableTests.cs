@@ -194,8 +194,8 @@ public class AITableTests
         {
             PlayerPrefs.SetInt("POT-Ammount", 50);
             UnityEngine.Object.FindObjectsOfType<PlayerAI>().First(p => p.isLocal).isWinner = won;
-            UnityEngine.Object.FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
-            UnityEngine.Object.FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
+            UnityEngine.Object.FindObjectOfType<RewardPlayer>().GiveRewardToPlayer();
+            UnityEngine.Object.FindObjectOfType<RewardPlayer>().GiveRewardToPlayer();
             return PlayerPrefs.GetInt("POT-Ammount");
         });
         Assert.Equal(0, reward(true));

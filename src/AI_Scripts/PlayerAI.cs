@@ -174,16 +174,16 @@ public class PlayerAI : MonoBehaviour
         }
         else if(randomChoice == 2){
             bool raise = false;
-            int ammount = Random.Range(2, 10);
+            int amount = Random.Range(2, 10);
 
             for(int i = 2; i <= 10; i++){
-                if(bank / ammount >= previousBet - bet && bank / ammount > 0 && !raise){
-                    Raise(bank / ammount);
+                if(bank / amount >= previousBet - bet && bank / amount > 0 && !raise){
+                    Raise(bank / amount);
                     raise = true;
                     break;
                 }
                 else{
-                    ammount = i;
+                    amount = i;
                 }   
             } 
             if(!raise){

@@ -229,7 +229,7 @@ public void ShowWinner(){
 		betterPlayer.isWinner = true;
 		FindObjectOfType<PotAI>().GivePotToWinner();
 	}
-	FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
+	FindObjectOfType<RewardPlayer>().GiveRewardToPlayer();
 	StartCoroutine(ResetRound());
 }
 
@@ -470,7 +470,7 @@ public void CheckIfAllPlayersFold(){
 		winner.ShowCardCombination();
 		winner.isWinner = true;
 		FindObjectOfType<PotAI>().GivePotToWinner();
-		FindObjectOfType<RewardPlayer>().GiveRewardToPLayer();
+		FindObjectOfType<RewardPlayer>().GiveRewardToPlayer();
 		StartCoroutine(ResetRound());
 		phase = 6;
 		startedRound = false;

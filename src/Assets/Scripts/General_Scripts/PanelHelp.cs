@@ -20,11 +20,11 @@ public class PanelHelp : MonoBehaviour
         counter++;
         if (counter % 2 == 1)
         {
-            panelHelp.gameObject.SetActive(true);
+            panelHelp.SetActive(true);
         }
         else
         {
-            panelHelp.gameObject.SetActive(false);
+            panelHelp.SetActive(false);
         }
     }
     #endregion

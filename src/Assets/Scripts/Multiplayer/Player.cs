@@ -295,18 +295,18 @@ public class Player : MonoBehaviour
         int combination10 = gameManager.CardCombination(card1, card2, tableCards.card1, tableCards.card3, tableCards.card5);
 
         int[] cardCombinations = { combination1, combination2, combination3, combination4, combination5, combination6, combination7, combination8, combination9, combination10 };
-        int order = 0;
+        int combinationValue = 0;
 
         for (int j = 0; j < 10; j++)
         {
-            if (cardCombinations[j] > order)
+            if (cardCombinations[j] > combinationValue)
             {
-                order = cardCombinations[j];
+                combinationValue = cardCombinations[j];
             }
         }
 
-        GetComponent<PhotonView>().RPC("SetCardCombinationValue_RPC", PhotonTargets.AllBuffered, order);
-        cardCombinationValue = order;
+        GetComponent<PhotonView>().RPC("SetCardCombinationValue_RPC", PhotonTargets.AllBuffered, combinationValue);
+        cardCombinationValue = combinationValue;
     }
 
     [PunRPC]
