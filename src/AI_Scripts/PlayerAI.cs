@@ -260,7 +260,7 @@ public class PlayerAI : MonoBehaviour
         int value10 = gameManager.CardCombination(card1, card2, t.card1, t.card3, t.card5);
         int[] arrayOfValues = {value1, value2, value3, value4, value5, value6, value7, value8, value9, value10};
         int combinationValue = 0;
-        for(int i = 0; i < 10; i++){
+        for(int i = 0; i < arrayOfValues.Length; i++){
             if(arrayOfValues[i] > combinationValue){
                 combinationValue = arrayOfValues[i];
             }

@@ -244,21 +244,21 @@ public class GameManager : Photon.MonoBehaviour {
                 winner = player;
             }
         }
-        Player winner2 = FindObjectOfType<Player>();
+        Player tiedPlayer = FindObjectOfType<Player>();
         players = FindObjectsOfType<Player>();
         foreach (Player player in players) {
             if(!player.fold && player.cardCombinationValue == winner.cardCombinationValue) {
-                winner2 = player;
+                tiedPlayer = player;
             }
         }
-        if(winner2.cardCombinationValue == 2) {
-            if(winner.card1Value > winner2.card1Value && winner.card1Value > winner2.card2Value && IsCardSameToACardFromTheTable(winner.card1Value)) {
-                winner2.ShowCardCombination();
-                winner2.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
+        if(tiedPlayer.cardCombinationValue == 2) {
+            if(winner.card1Value > tiedPlayer.card1Value && winner.card1Value > tiedPlayer.card2Value && IsCardSameToACardFromTheTable(winner.card1Value)) {
+                tiedPlayer.ShowCardCombination();
+                tiedPlayer.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
                 FindObjectOfType<Pot>().GivePotToWinner();
-            } else if (winner.card2Value > winner2.card1Value && winner.card2Value > winner2.card2Value && IsCardSameToACardFromTheTable(winner.card2Value)) {
-                winner2.ShowCardCombination();
-                winner2.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
+            } else if (winner.card2Value > tiedPlayer.card1Value && winner.card2Value > tiedPlayer.card2Value && IsCardSameToACardFromTheTable(winner.card2Value)) {
+                tiedPlayer.ShowCardCombination();
+                tiedPlayer.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
                 FindObjectOfType<Pot>().GivePotToWinner();
             } else {
                 winner.ShowCardCombination();
@@ -266,14 +266,14 @@ public class GameManager : Photon.MonoBehaviour {
                 FindObjectOfType<Pot>().GivePotToWinner();
             }
             
-        } else if (winner.card1Value > winner2.card1Value && winner.card1Value > winner2.card2Value ||
-                winner.card2Value > winner2.card1Value && winner.card2Value > winner2.card2Value) {
+        } else if (winner.card1Value > tiedPlayer.card1Value && winner.card1Value > tiedPlayer.card2Value ||
+                winner.card2Value > tiedPlayer.card1Value && winner.card2Value > tiedPlayer.card2Value) {
             winner.ShowCardCombination();
             winner.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
             FindObjectOfType<Pot>().GivePotToWinner();
         } else {
-            winner2.ShowCardCombination();
-            winner2.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
+            tiedPlayer.ShowCardCombination();
+            tiedPlayer.GetComponent<PhotonView>().RPC("SetWinner_RPC", PhotonTargets.AllBuffered, true);
             FindObjectOfType<Pot>().GivePotToWinner();
         }
         StartCoroutine(ResetRound());

@@ -34,11 +34,11 @@ public class GameManagerAI : Photon.MonoBehaviour {
 
 	public void AssignBigBlindRandomly(){
 		var playerCount = FindObjectOfType<PlayerCounter>().GetPlayerCount();
-		var bigBlindInt = UnityEngine.Random.Range(0, playerCount );
+		var bigBlindIndex = UnityEngine.Random.Range(0, playerCount );
 
 		var counter = 0;
 		foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
-			if(counter == bigBlindInt){
+			if(counter == bigBlindIndex){
 				bigBlindSeat = playerObject.seatId;
 				break;
 			}
@@ -211,22 +211,22 @@ public void ShowWinner(){
 			FindObjectOfType<PotAI>().MoneyPrevious = 0;
 		}
 	}
-	var betterPlayer = FindObjectOfType<PlayerAI>();
+	var tiedPlayer = FindObjectOfType<PlayerAI>();
 	foreach(PlayerAI playerObject in FindObjectsOfType<PlayerAI>()){
 		if(!playerObject.fold){
 			if(playerObject.cardCombinationValue == playerToBeat.cardCombinationValue){
-				betterPlayer = playerObject;
+				tiedPlayer = playerObject;
 			}
 		}
 	}
-	if( playerToBeat.card1Value > betterPlayer.card1Value && playerToBeat.card1Value > betterPlayer.card2Value ||
-		playerToBeat.card2Value > betterPlayer.card1Value && playerToBeat.card2Value > betterPlayer.card2Value){
+	if( playerToBeat.card1Value > tiedPlayer.card1Value && playerToBeat.card1Value > tiedPlayer.card2Value ||
+		playerToBeat.card2Value > tiedPlayer.card1Value && playerToBeat.card2Value > tiedPlayer.card2Value){
 		playerToBeat.ShowCardCombination();
 		playerToBeat.isWinner = true;
 		FindObjectOfType<PotAI>().GivePotToWinner();
 	} else {
-		betterPlayer.ShowCardCombination();
-		betterPlayer.isWinner = true;
+		tiedPlayer.ShowCardCombination();
+		tiedPlayer.isWinner = true;
 		FindObjectOfType<PotAI>().GivePotToWinner();
 	}
 	FindObjectOfType<RewardPlayer>().GiveRewardToPlayer();

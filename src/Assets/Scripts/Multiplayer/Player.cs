@@ -297,7 +297,7 @@ public class Player : MonoBehaviour
         int[] cardCombinations = { combination1, combination2, combination3, combination4, combination5, combination6, combination7, combination8, combination9, combination10 };
         int combinationValue = 0;
 
-        for (int j = 0; j < 10; j++)
+        for (int j = 0; j < cardCombinations.Length; j++)
         {
             if (cardCombinations[j] > combinationValue)
             {
