@@ -352,7 +352,7 @@ public class PlayerAI : MonoBehaviour
         }
 
         foreach(PlayerAI p in FindObjectsOfType<PlayerAI>()){
-            if(p.isLocal){
+            if(p.isLocal && p == this){
                 totalBet += money * 1000;
             }
         }
