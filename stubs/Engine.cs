@@ -368,6 +368,11 @@ namespace UnityEngine
             return r;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            (gameObject.world ?? World.Current).routines.Remove((Routine)routine);
+        }
+
         public void Invoke(string methodName, float time)
         {
             StartCoroutine(Delayed(methodName, time));

@@ -16,18 +16,18 @@ public class SoundManager : MonoBehaviour
     }
 
     public void PlayDealCardsSound(){
-        int i = Random.Range(0, dealCards.Length - 1);
+        int i = Random.Range(0, dealCards.Length);
         audioSource.clip = dealCards[i];
         audioSource.Play();
     }
 
     public void PlayDropCardSound(){
-        int i = Random.Range(0, dropCard.Length - 1);
+        int i = Random.Range(0, dropCard.Length);
         if(AI){
             PlayDropCardSound_RPC(i);
         }
         else{
-			GetComponent<PhotonView>().RPC("PlayDropCardSound_RPC", PhotonTargets.AllBuffered, i);
+			GetComponent<PhotonView>().RPC("PlayDropCardSound_RPC", PhotonTargets.All, i);
         }
     }
 
@@ -38,12 +38,12 @@ public class SoundManager : MonoBehaviour
     }
 
     public void PlayCheckSound(){
-        int i = Random.Range(0, check.Length - 1);
+        int i = Random.Range(0, check.Length);
         if(AI){
             PlayCheckSound_RPC(i);
         }
         else{
-			GetComponent<PhotonView>().RPC("PlayCheckSound_RPC", PhotonTargets.AllBuffered, i);
+			GetComponent<PhotonView>().RPC("PlayCheckSound_RPC", PhotonTargets.All, i);
         }
     }
 
@@ -54,12 +54,12 @@ public class SoundManager : MonoBehaviour
     }
 
     public void PlayBetSound(){
-        int i = Random.Range(0, bet.Length - 1);
+        int i = Random.Range(0, bet.Length);
         if(AI){
             PlayBetSound_RPC(i);
         }
         else{
-			GetComponent<PhotonView>().RPC("PlayBetSound_RPC", PhotonTargets.AllBuffered, i);
+			GetComponent<PhotonView>().RPC("PlayBetSound_RPC", PhotonTargets.All, i);
         }
     }
 
@@ -70,7 +70,7 @@ public class SoundManager : MonoBehaviour
     }
 
     public void PlayCollectChipsSound(){
-        int i = Random.Range(0, collectChips.Length - 1);
+        int i = Random.Range(0, collectChips.Length);
         audioSource.clip = collectChips[i];
         audioSource.Play();
     }

@@ -31,6 +31,7 @@ public class Player : MonoBehaviour
     public Image timerProgress;
     public GameObject chatGO;
     public Text chatUI;
+    Coroutine hideChat; // the timer hiding the last chat message
 
     // Player actions UI
     public Slider betSlider;
@@ -106,7 +107,7 @@ public class Player : MonoBehaviour
         if (hasTurn)
         {
             turnCounter -= Time.deltaTime;
-            GetComponent<PhotonView>().RPC("SyncTimerBar_RPC", PhotonTargets.AllBuffered, turnCounter / initialTime);
+            GetComponent<PhotonView>().RPC("SyncTimerBar_RPC", PhotonTargets.All, turnCounter / initialTime);
 
             if (turnCounter <= 0)
             {
@@ -197,7 +198,7 @@ public class Player : MonoBehaviour
 
     public void ChatMessage(string msg)
     {
-        GetComponent<PhotonView>().RPC("ChatMessage_RPC", PhotonTargets.AllBuffered, msg);
+        GetComponent<PhotonView>().RPC("ChatMessage_RPC", PhotonTargets.All, msg);
     }
 
     [PunRPC]
@@ -205,7 +206,11 @@ public class Player : MonoBehaviour
     {     
         chatUI.text = msg;
         chatGO.SetActive(true);
-        StartCoroutine(DeactivateChatAfterSeconds());
+        if (hideChat != null)
+        {
+            StopCoroutine(hideChat);
+        }
+        hideChat = StartCoroutine(DeactivateChatAfterSeconds());
     }
 
     IEnumerator DeactivateChatAfterSeconds()
