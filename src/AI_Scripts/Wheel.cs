@@ -43,7 +43,7 @@ public class Wheel : MonoBehaviour
         SavedDataManager.SaveBank(SavedDataManager.GetBank() + reward);
         rewardText.text = ("You earned " + reward + " coins");
         rewardGO.SetActive(true);
-        SavedDataManager.SaveLastDayWheel(System.DateTime.Now.Day);
+        SavedDataManager.SaveLastDayWheel((System.DateTime.Today - System.DateTime.MinValue).Days);
         yield return new WaitForSeconds(delayOfRewardAnimation);
         rewardGO.SetActive(false);
         StartCoroutine(LoadLobbyLevelInSeconds());

@@ -20,7 +20,7 @@ public class DailyReward : MonoBehaviour
         lastDay = SavedDataManager.GetLastDayRewarded();
 
         //If today is not rewarded then
-        if(DateTime.Now.Day != lastDay)
+        if((DateTime.Today - DateTime.MinValue).Days != lastDay)
         {
             StartCoroutine(GetReward());
         }
@@ -37,7 +37,7 @@ public class DailyReward : MonoBehaviour
         SavedDataManager.SaveBank(SavedDataManager.GetBank() + coinReward);
         rewardText.text = "You earned " + coinReward.ToString() + " coins";
         rewardGO.SetActive(true);
-        SavedDataManager.SaveLastDayRewarded(DateTime.Now.Day);
+        SavedDataManager.SaveLastDayRewarded((DateTime.Today - DateTime.MinValue).Days);
         yield return new WaitForSeconds(delayOfRewardAnimation);
         rewardGO.SetActive(false);
     }
